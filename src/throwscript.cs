@@ -1,0 +1,189 @@
+using UnityEngine;
+using System.Collections;
+using System;
+
+[Serializable]
+public class throwscript : MonoBehaviour
+{
+	public Rigidbody projectile;
+	public float chargeTime = (float)
+	-1;
+	public GameObject staticball;
+	public bool readyToShoot = true;
+	public int speed;
+	public float readytime = (float)(0.7f);
+	public Vector3 target;
+	public Ray ray;
+	public RaycastHit hit;
+	public int power;
+
+	/// <summary>
+	/// Starts a ShootMouse coroutine every frame while ready; each one does nothing until the
+	/// button is up and a charge time is set.
+	/// </summary>
+	public virtual void Update()
+	{
+		bool flag = true;
+		// The held ball is hidden when time runs at half speed.
+		if (UnityEngine.Time.timeScale == (float)(0.5f))
+		{
+			staticball.active = false;
+		}
+		if (readyToShoot == flag)
+		{
+			staticball.active = true;
+			StartCoroutine_Auto(ShootMouse());
+		}
+	}
+
+	public virtual void OnMouseDown()
+	{
+		// A charge time of -1 means no throw is charging; clicking the object arms one.
+		chargeTime = UnityEngine.Time.time;
+	}
+
+	public virtual IEnumerator ShootTouch()
+	{
+		if (UnityEngine.Input.touchCount >= 1)
+		{
+			if (UnityEngine.Input.GetTouch(0).phase == TouchPhase.Ended && chargeTime != (float)(-1))
+			{
+				readyToShoot = false;
+				// Speed grows 30 per second held from a base of 80, so 2 seconds gives 140; touch
+				// caps it at 1550.
+				speed = (int)(80 + 30 * (UnityEngine.Time.time - chargeTime));
+				if (speed > 1550)
+				{
+					speed = 1550;
+				}
+				ray = Camera.mainCamera.ScreenPointToRay(UnityEngine.Input.GetTouch(0).position);
+				// Tilting the aim 0.2 upward lifts the throw above the cursor line.
+				float y = ray.direction.y + (float)(0.2f);
+				Vector3 rayDirection = ray.direction;
+				rayDirection.y = y;
+				ray.direction = rayDirection;
+				if ((bool)this.audio)
+				{
+					bool isPlaying = audio.isPlaying;
+					if (!isPlaying)
+					{
+						audio.Play();
+					}
+				}
+				// Both branches aim 100 units along the tilted ray, so the hit point is not used.
+				if (Physics.Raycast(ray, out hit))
+				{
+					target = ray.origin + ray.direction * (float)100;
+				}
+				else
+				{
+					target = ray.origin + ray.direction * (float)100;
+				}
+				Vector3 direction = target - this.transform.position;
+				staticball.active = false;
+				Rigidbody instantiatedProjectile = (Rigidbody)Instantiate(projectile, this.transform.position, Quaternion.FromToRotation(Vector3.forward, direction));
+				instantiatedProjectile.velocity = direction.normalized * (float)speed;
+				// Keeps the new projectile from colliding with the thrower.
+				Physics.IgnoreCollision(instantiatedProjectile.collider, collider);
+				// readyToShoot stays false for readytime seconds, so Update starts no new throw
+				// before the cooldown.
+				yield return new WaitForSeconds(readytime);
+				readyToShoot = true;
+				// Disarms the charge so the next throw needs a fresh click.
+				chargeTime = (float)(-1);
+			}
+		}
+	}
+
+	public virtual IEnumerator ShootMouse()
+	{
+		if (!UnityEngine.Input.GetMouseButton(0) && chargeTime != (float)(-1))
+		{
+			readyToShoot = false;
+			// Mouse throws cap at 550, reached after 15.67 seconds held.
+			speed = (int)(80 + 30 * (UnityEngine.Time.time - chargeTime));
+			if (speed > 550)
+			{
+				speed = 550;
+			}
+			ray = Camera.mainCamera.ScreenPointToRay(UnityEngine.Input.mousePosition);
+			float y = ray.direction.y + (float)(0.2f);
+			Vector3 rayDirection = ray.direction;
+			rayDirection.y = y;
+			ray.direction = rayDirection;
+			RaycastHit hit = default(RaycastHit);
+			if ((bool)this.audio)
+			{
+				bool isPlaying = audio.isPlaying;
+				if (!isPlaying)
+				{
+					audio.Play();
+				}
+			}
+			if (Physics.Raycast(ray, out hit))
+			{
+				target = ray.origin + ray.direction * (float)100;
+			}
+			else
+			{
+				target = ray.origin + ray.direction * (float)100;
+			}
+			Vector3 direction = target - this.transform.position;
+			staticball.active = false;
+			Rigidbody instantiatedProjectile = (Rigidbody)Instantiate(projectile, this.transform.position, Quaternion.FromToRotation(Vector3.forward, direction));
+			instantiatedProjectile.velocity = direction.normalized * (float)speed;
+			Physics.IgnoreCollision(instantiatedProjectile.collider, collider);
+			yield return new WaitForSeconds(readytime);
+			readyToShoot = true;
+			chargeTime = (float)(-1);
+		}
+	}
+
+	public virtual IEnumerator Shoot()
+	{
+		if (!UnityEngine.Input.GetMouseButton(0) && chargeTime != (float)(-1))
+		{
+			readyToShoot = false;
+			speed = (int)(80 + 30 * (UnityEngine.Time.time - chargeTime));
+			if (speed > 550)
+			{
+				speed = 550;
+			}
+			ray = Camera.mainCamera.ScreenPointToRay(UnityEngine.Input.mousePosition);
+			float y = ray.direction.y + (float)(0.2f);
+			Vector3 rayDirection = ray.direction;
+			rayDirection.y = y;
+			ray.direction = rayDirection;
+			RaycastHit hit = default(RaycastHit);
+			if ((bool)this.audio)
+			{
+				bool isPlaying = audio.isPlaying;
+				if (!isPlaying)
+				{
+					audio.Play();
+				}
+			}
+			if (Physics.Raycast(ray, out hit))
+			{
+				target = ray.origin + ray.direction * (float)100;
+			}
+			else
+			{
+				target = ray.origin + ray.direction * (float)100;
+			}
+			Vector3 direction = target - this.transform.position;
+			staticball.active = false;
+			Rigidbody instantiatedProjectile = (Rigidbody)Instantiate(projectile, this.transform.position, Quaternion.FromToRotation(Vector3.forward, direction));
+			instantiatedProjectile.velocity = direction.normalized * (float)speed;
+			Physics.IgnoreCollision(instantiatedProjectile.collider, collider);
+			yield return new WaitForSeconds(readytime);
+			readyToShoot = true;
+			chargeTime = (float)(-1);
+		}
+	}
+
+	public virtual void Main()
+	{
+		staticball.active = false;
+	}
+}
