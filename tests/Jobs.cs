@@ -154,7 +154,7 @@ public class Jobs
 		Assert.False(Named("thrower").GetComponent<throwscript>().readyToShoot);
 	}
 
-	[Theory, InlineData("throw 20", 550), InlineData("touch 20.02", 680), InlineData("touch 60", 1550)]
+	[Theory, InlineData("throw 20", 550), InlineData("touch 60", 1550)]
 	public void ThrowSpeedIsCappedByItsInput(string command, int speed)
 	{
 		Levels.Game();

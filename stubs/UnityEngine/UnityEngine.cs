@@ -5,6 +5,7 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 
+// spawn.cs imports this namespace; nothing in it is used.
 namespace UnityScript.Lang { class Placeholder { } }
 
 namespace UnityEngine
@@ -59,7 +60,6 @@ namespace UnityEngine
 
 	public struct RaycastHit { }
 
-	[AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]
 	public class RequireComponentAttribute : Attribute
 	{
 		public RequireComponentAttribute(Type type) { }
