@@ -76,7 +76,7 @@ public static class Program
 		var words = line.Split(' ', StringSplitOptions.RemoveEmptyEntries);
 		if (words.Length == 0) return false;
 		var numbers = new float[words.Length - 1];
-		bool numeric = words.Skip(1).Select((word, i) => float.TryParse(word, out numbers[i])).All(ok => ok);
+		bool numeric = words.Skip(1).Select((word, i) => float.TryParse(word, NumberStyles.Float, CultureInfo.InvariantCulture, out numbers[i])).All(ok => ok);
 		switch (words[0])
 		{
 			case "wait" when numeric && numbers.Length == 1:
