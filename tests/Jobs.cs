@@ -28,20 +28,19 @@ public class Jobs
 
 	private static GameObject Named(string name) => Engine.scene.Find(thing => thing.name == name);
 
-	/// <summary>An enemy walking along +z from the origin at speed 5, idling 1 second.</summary>
-	private static GameObject Enemy(Type script, float height = 0)
+	/// <summary>An enemy walking along +z from x = 0 (at speed 5 unless given), idling 1 second.</summary>
+	private static GameObject Enemy(object script, float minspeed = 5, float maxspeed = 5, float height = 0)
 	{
-		var spawner = new spawn { objminspeed = 5, objmaxspeed = 5, objminidletime = 1, objmaxidletime = 1 };
-		return Levels.Place(Levels.Enemy("egg", Activator.CreateInstance(script), spawner, new GameObject("explode").transform), 0, height, 0);
+		var spawner = new spawn { objminspeed = minspeed, objmaxspeed = maxspeed, objminidletime = 1, objmaxidletime = 1 };
+		return Levels.Place(Levels.Enemy("egg", script, spawner, new GameObject("explode").transform), 0, height, 0);
 	}
 
 	[Theory, InlineData(typeof(egg)), InlineData(typeof(eggGolden))]
 	public void EggWalksAtItsRolledSpeedPlayingWalkOnTheGroundAndJumpInTheAir(Type script)
 	{
-		var spawner = new spawn { objminspeed = 4, objmaxspeed = 6 };
 		dynamic walker = Activator.CreateInstance(script);
 		walker.modifier = 2f;
-		GameObject egg = Levels.Place(Levels.Enemy("egg", walker, spawner, null), 0, 1, 0);
+		GameObject egg = Enemy(walker, 4, 6, 1);
 		var animation = egg.GetComponent<Animation>();
 		Run(0.2f);
 		Assert.Equal("jump", animation.playing);
@@ -57,7 +56,7 @@ public class Jobs
 	public void EggPausesAtTheTriggerForItsIdleTimeThenWalksOn(Type script)
 	{
 		Levels.Place(new GameObject("trigger", new Collider()), 0, 0, 3);
-		var egg = Enemy(script);
+		var egg = Enemy(Activator.CreateInstance(script));
 		var animation = egg.GetComponent<Animation>();
 		Run(0.5f);
 		float stop = egg.transform.position.z;
@@ -80,7 +79,7 @@ public class Jobs
 	[InlineData(typeof(eggGolden), "chicken(Clone)", "Untagged", 0, 0.5f)]
 	public void EggHitExplodesOrIsPushedRight(Type script, string name, string tag, int explosions, float push)
 	{
-		var egg = Enemy(script);
+		var egg = Enemy(Activator.CreateInstance(script));
 		Levels.Place(new GameObject(name, new Collider()) { tag = tag }, 0, 0, 0);
 		Engine.Step();
 		var spawned = Engine.scene.Where(thing => thing.name == "explode(Clone)").ToList();
