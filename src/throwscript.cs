@@ -31,7 +31,7 @@ public class throwscript : MonoBehaviour
 		}
 		if (readyToShoot == flag)
 		{
-			staticball.active = true;
+			staticball.active = UnityEngine.Time.timeScale != (float)(0.5f);
 			StartCoroutine_Auto(ShootMouse());
 		}
 	}
