@@ -24,15 +24,15 @@ public class throwscript : MonoBehaviour
 	public virtual void Update()
 	{
 		bool flag = true;
+		if (readyToShoot == flag)
+		{
+			staticball.active = true;
+			StartCoroutine_Auto(ShootMouse());
+		}
 		// The held ball is hidden when time runs at half speed.
 		if (UnityEngine.Time.timeScale == (float)(0.5f))
 		{
 			staticball.active = false;
-		}
-		if (readyToShoot == flag)
-		{
-			staticball.active = UnityEngine.Time.timeScale != (float)(0.5f);
-			StartCoroutine_Auto(ShootMouse());
 		}
 	}
 
