@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Collections;
 using System;
-using UnityScript.Lang;
 
 /// <summary>
 /// Spawns two enemy waves from parallel coroutines; only the first wave's end loads the game-over
@@ -28,10 +27,6 @@ public class spawn : MonoBehaviour
 	public string levelname = (string)(" ");
 	public int lastspawnpoint;
 	public int spawnpoint;
-
-	static spawn()
-	{
-	}
 
 	public virtual void Start()
 	{

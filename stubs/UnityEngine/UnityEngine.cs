@@ -5,9 +5,6 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 
-// spawn.cs imports this namespace; nothing in it is used.
-namespace UnityScript.Lang { class Placeholder { } }
-
 namespace UnityEngine
 {
 	public record struct Vector3(float x, float y, float z)
