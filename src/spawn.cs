@@ -15,16 +15,16 @@ public class spawn : MonoBehaviour
 	public GameObject[] enemyPrefabs;
 	public GameObject[] enemyPrefabs2;
 	public int amountEnemies = 20;
-	public float yieldTimeMin = (float)(2);
-	public float yieldTimeMax = (float)(5);
-	public float yieldTimeMin2 = (float)(40);
-	public float yieldTimeMax2 = (float)(90);
+	public float yieldTimeMin = 2;
+	public float yieldTimeMax = 5;
+	public float yieldTimeMin2 = 40;
+	public float yieldTimeMax2 = 90;
 	public int enemylength;
-	public float objminspeed = (float)(8);
-	public float objmaxspeed = (float)(10);
-	public float objminidletime = (float)(4);
-	public float objmaxidletime = (float)(5);
-	public string levelname = (string)(" ");
+	public float objminspeed = 8;
+	public float objmaxspeed = 10;
+	public float objminidletime = 4;
+	public float objmaxidletime = 5;
+	public string levelname = " ";
 	public int lastspawnpoint;
 	public int spawnpoint;
 
@@ -50,7 +50,7 @@ public class spawn : MonoBehaviour
 			// enemylength is the lowest prefab index drawn; Range's upper bound is exclusive, so
 			// it must stay below enemyPrefabs.Length.
 			GameObject go = enemyPrefabs[UnityEngine.Random.Range(enemylength, enemyPrefabs.Length)];
-			string obj = ((UnityEngine.Object)go.GetComponent(((UnityEngine.Object)go).name)).ToString();
+			string obj = go.GetComponent(go.name).ToString();
 			Transform transform = spawnPoints[spawnpoint];
 			// Both coroutines share lastspawnpoint, so each wave also avoids the other's latest
 			// point.

@@ -6,12 +6,11 @@ using System;
 public class throwscript : MonoBehaviour
 {
 	public Rigidbody projectile;
-	public float chargeTime = (float)
-	-1;
+	public float chargeTime = -1;
 	public GameObject staticball;
 	public bool readyToShoot = true;
 	public int speed;
-	public float readytime = (float)(0.7f);
+	public float readytime = 0.7f;
 	public Vector3 target;
 	public Ray ray;
 	public RaycastHit hit;
@@ -30,7 +29,7 @@ public class throwscript : MonoBehaviour
 			StartCoroutine_Auto(ShootMouse());
 		}
 		// The held ball is hidden when time runs at half speed.
-		if (UnityEngine.Time.timeScale == (float)(0.5f))
+		if (UnityEngine.Time.timeScale == 0.5f)
 		{
 			staticball.active = false;
 		}
@@ -46,7 +45,7 @@ public class throwscript : MonoBehaviour
 	{
 		if (UnityEngine.Input.touchCount >= 1)
 		{
-			if (UnityEngine.Input.GetTouch(0).phase == TouchPhase.Ended && chargeTime != (float)(-1))
+			if (UnityEngine.Input.GetTouch(0).phase == TouchPhase.Ended && chargeTime != -1)
 			{
 				readyToShoot = false;
 				// Speed grows 30 per second held from a base of 80, so 2 seconds gives 140; touch
@@ -58,7 +57,7 @@ public class throwscript : MonoBehaviour
 				}
 				ray = Camera.mainCamera.ScreenPointToRay(UnityEngine.Input.GetTouch(0).position);
 				// Tilting the aim 0.2 upward lifts the throw above the cursor line.
-				float y = ray.direction.y + (float)(0.2f);
+				float y = ray.direction.y + 0.2f;
 				Vector3 rayDirection = ray.direction;
 				rayDirection.y = y;
 				ray.direction = rayDirection;
@@ -73,16 +72,16 @@ public class throwscript : MonoBehaviour
 				// Both branches aim 100 units along the tilted ray, so the hit point is not used.
 				if (Physics.Raycast(ray, out hit))
 				{
-					target = ray.origin + ray.direction * (float)100;
+					target = ray.origin + ray.direction * 100;
 				}
 				else
 				{
-					target = ray.origin + ray.direction * (float)100;
+					target = ray.origin + ray.direction * 100;
 				}
 				Vector3 direction = target - this.transform.position;
 				staticball.active = false;
 				Rigidbody instantiatedProjectile = (Rigidbody)Instantiate(projectile, this.transform.position, Quaternion.FromToRotation(Vector3.forward, direction));
-				instantiatedProjectile.velocity = direction.normalized * (float)speed;
+				instantiatedProjectile.velocity = direction.normalized * speed;
 				// Keeps the new projectile from colliding with the thrower.
 				Physics.IgnoreCollision(instantiatedProjectile.collider, collider);
 				// readyToShoot stays false for readytime seconds, so Update starts no new throw
@@ -90,14 +89,14 @@ public class throwscript : MonoBehaviour
 				yield return new WaitForSeconds(readytime);
 				readyToShoot = true;
 				// Disarms the charge so the next throw needs a fresh click.
-				chargeTime = (float)(-1);
+				chargeTime = -1;
 			}
 		}
 	}
 
 	public virtual IEnumerator ShootMouse()
 	{
-		if (!UnityEngine.Input.GetMouseButton(0) && chargeTime != (float)(-1))
+		if (!UnityEngine.Input.GetMouseButton(0) && chargeTime != -1)
 		{
 			readyToShoot = false;
 			// Mouse throws cap at 550, reached after 15.67 seconds held.
@@ -107,7 +106,7 @@ public class throwscript : MonoBehaviour
 				speed = 550;
 			}
 			ray = Camera.mainCamera.ScreenPointToRay(UnityEngine.Input.mousePosition);
-			float y = ray.direction.y + (float)(0.2f);
+			float y = ray.direction.y + 0.2f;
 			Vector3 rayDirection = ray.direction;
 			rayDirection.y = y;
 			ray.direction = rayDirection;
@@ -122,26 +121,26 @@ public class throwscript : MonoBehaviour
 			}
 			if (Physics.Raycast(ray, out hit))
 			{
-				target = ray.origin + ray.direction * (float)100;
+				target = ray.origin + ray.direction * 100;
 			}
 			else
 			{
-				target = ray.origin + ray.direction * (float)100;
+				target = ray.origin + ray.direction * 100;
 			}
 			Vector3 direction = target - this.transform.position;
 			staticball.active = false;
 			Rigidbody instantiatedProjectile = (Rigidbody)Instantiate(projectile, this.transform.position, Quaternion.FromToRotation(Vector3.forward, direction));
-			instantiatedProjectile.velocity = direction.normalized * (float)speed;
+			instantiatedProjectile.velocity = direction.normalized * speed;
 			Physics.IgnoreCollision(instantiatedProjectile.collider, collider);
 			yield return new WaitForSeconds(readytime);
 			readyToShoot = true;
-			chargeTime = (float)(-1);
+			chargeTime = -1;
 		}
 	}
 
 	public virtual IEnumerator Shoot()
 	{
-		if (!UnityEngine.Input.GetMouseButton(0) && chargeTime != (float)(-1))
+		if (!UnityEngine.Input.GetMouseButton(0) && chargeTime != -1)
 		{
 			readyToShoot = false;
 			speed = (int)(80 + 30 * (UnityEngine.Time.time - chargeTime));
@@ -150,7 +149,7 @@ public class throwscript : MonoBehaviour
 				speed = 550;
 			}
 			ray = Camera.mainCamera.ScreenPointToRay(UnityEngine.Input.mousePosition);
-			float y = ray.direction.y + (float)(0.2f);
+			float y = ray.direction.y + 0.2f;
 			Vector3 rayDirection = ray.direction;
 			rayDirection.y = y;
 			ray.direction = rayDirection;
@@ -165,20 +164,20 @@ public class throwscript : MonoBehaviour
 			}
 			if (Physics.Raycast(ray, out hit))
 			{
-				target = ray.origin + ray.direction * (float)100;
+				target = ray.origin + ray.direction * 100;
 			}
 			else
 			{
-				target = ray.origin + ray.direction * (float)100;
+				target = ray.origin + ray.direction * 100;
 			}
 			Vector3 direction = target - this.transform.position;
 			staticball.active = false;
 			Rigidbody instantiatedProjectile = (Rigidbody)Instantiate(projectile, this.transform.position, Quaternion.FromToRotation(Vector3.forward, direction));
-			instantiatedProjectile.velocity = direction.normalized * (float)speed;
+			instantiatedProjectile.velocity = direction.normalized * speed;
 			Physics.IgnoreCollision(instantiatedProjectile.collider, collider);
 			yield return new WaitForSeconds(readytime);
 			readyToShoot = true;
-			chargeTime = (float)(-1);
+			chargeTime = -1;
 		}
 	}
 

@@ -8,7 +8,7 @@ public class win : MonoBehaviour
 	/// <summary>
 	/// GUI is laid out for a 420 by 630 reference screen and scaled to fit.
 	/// </summary>
-	private float originalWidth = (float)(420);
+	private float originalWidth = 420;
 	private float originalHeight;
 	private Vector3 scale;
 	public GUISkin myskin;
@@ -17,15 +17,15 @@ public class win : MonoBehaviour
 
 	public win()
 	{
-		originalHeight = originalWidth * (float)(1.5f);
-		youwingui = (string)("You WIN");
+		originalHeight = originalWidth * 1.5f;
+		youwingui = "You WIN";
 	}
 
 	public virtual IEnumerator Start()
 	{
 		// Shows the win text for 3 seconds before swapping it for the replay menu.
-		yield return new WaitForSeconds((float)(3));
-		youwingui = (string)(" ");
+		yield return new WaitForSeconds(3);
+		youwingui = " ";
 		showmenu = true;
 	}
 
@@ -35,7 +35,7 @@ public class win : MonoBehaviour
 		GUI.skin = myskin;
 		scale.x = Screen.width / originalWidth;
 		scale.y = Screen.height / originalHeight;
-		scale.z = (float)(1);
+		scale.z = 1;
 		// The previous GUI matrix is restored at the end so other GUI drawing stays unscaled.
 		Matrix4x4 prevMatrix = GUI.matrix;
 		GUI.matrix = Matrix4x4.TRS(Vector3.zero, Quaternion.identity, scale);
@@ -43,25 +43,25 @@ public class win : MonoBehaviour
 		// button.
 		if (AudioListener.volume == 1)
 		{
-			if (GUI.Button(new Rect((float)(400), (float)(610), (float)(50), (float)(50)), (string)string.Empty, (string)"soundOn"))
+			if (GUI.Button(new Rect(400, 610, 50, 50), string.Empty, "soundOn"))
 			{
-				AudioListener.volume = (float)(0);
+				AudioListener.volume = 0;
 			}
 		}
 		else if (AudioListener.volume == 0)
 		{
-			if (GUI.Button(new Rect((float)(400), (float)(610), (float)(50), (float)(50)), (string)string.Empty, (string)"soundOff"))
+			if (GUI.Button(new Rect(400, 610, 50, 50), string.Empty, "soundOff"))
 			{
-				AudioListener.volume = (float)(1);
+				AudioListener.volume = 1;
 			}
 		}
-		GUI.Label(new Rect((float)(175), (float)(270), (float)(80), (float)(20)), (string)youwingui, (string)"small");
+		GUI.Label(new Rect(175, 270, 80, 20), youwingui, "small");
 		if (showmenu == flag)
 		{
-			GUI.BeginGroup(new Rect((float)(55), (float)(30), (float)(1280), (float)(1170)));
-			GUI.BeginGroup(new Rect((float)(55), (float)(150), (float)(280), (float)(170)));
-			GUI.Box(new Rect((float)(0), (float)(0), (float)(210), (float)(60)), " ");
-			if (GUI.Button(new Rect((float)(10), (float)(15), (float)(190), (float)(50)), "Again?"))
+			GUI.BeginGroup(new Rect(55, 30, 1280, 1170));
+			GUI.BeginGroup(new Rect(55, 150, 280, 170));
+			GUI.Box(new Rect(0, 0, 210, 60), " ");
+			if (GUI.Button(new Rect(10, 15, 190, 50), "Again?"))
 			{
 				// Scene index 0 restarts the game.
 				Application.LoadLevel(0);
@@ -74,6 +74,6 @@ public class win : MonoBehaviour
 
 	public virtual void Main()
 	{
-		Time.timeScale = (float)1;
+		Time.timeScale = 1;
 	}
 }

@@ -20,7 +20,7 @@ public class winchicken : MonoBehaviour
 		while (looper == flag)
 		{
 			idle();
-			yield return new WaitForSeconds((float)(1));
+			yield return new WaitForSeconds(1);
 			// The first pass uses the default 30, which picks idle2.
 			randomanim = UnityEngine.Random.Range(0, 100);
 		}
