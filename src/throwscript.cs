@@ -22,8 +22,7 @@ public class throwscript : MonoBehaviour
 	/// </summary>
 	public virtual void Update()
 	{
-		bool flag = true;
-		if (readyToShoot == flag)
+		if (readyToShoot)
 		{
 			staticball.active = true;
 			StartCoroutine_Auto(ShootMouse());
@@ -57,14 +56,12 @@ public class throwscript : MonoBehaviour
 				}
 				ray = Camera.mainCamera.ScreenPointToRay(UnityEngine.Input.GetTouch(0).position);
 				// Tilting the aim 0.2 upward lifts the throw above the cursor line.
-				float y = ray.direction.y + 0.2f;
 				Vector3 rayDirection = ray.direction;
-				rayDirection.y = y;
+				rayDirection.y += 0.2f;
 				ray.direction = rayDirection;
-				if ((bool)this.audio)
+				if (this.audio)
 				{
-					bool isPlaying = audio.isPlaying;
-					if (!isPlaying)
+					if (!audio.isPlaying)
 					{
 						audio.Play();
 					}
@@ -106,15 +103,13 @@ public class throwscript : MonoBehaviour
 				speed = 550;
 			}
 			ray = Camera.mainCamera.ScreenPointToRay(UnityEngine.Input.mousePosition);
-			float y = ray.direction.y + 0.2f;
 			Vector3 rayDirection = ray.direction;
-			rayDirection.y = y;
+			rayDirection.y += 0.2f;
 			ray.direction = rayDirection;
-			RaycastHit hit = default(RaycastHit);
-			if ((bool)this.audio)
+			RaycastHit hit;
+			if (this.audio)
 			{
-				bool isPlaying = audio.isPlaying;
-				if (!isPlaying)
+				if (!audio.isPlaying)
 				{
 					audio.Play();
 				}
@@ -149,15 +144,13 @@ public class throwscript : MonoBehaviour
 				speed = 550;
 			}
 			ray = Camera.mainCamera.ScreenPointToRay(UnityEngine.Input.mousePosition);
-			float y = ray.direction.y + 0.2f;
 			Vector3 rayDirection = ray.direction;
-			rayDirection.y = y;
+			rayDirection.y += 0.2f;
 			ray.direction = rayDirection;
-			RaycastHit hit = default(RaycastHit);
-			if ((bool)this.audio)
+			RaycastHit hit;
+			if (this.audio)
 			{
-				bool isPlaying = audio.isPlaying;
-				if (!isPlaying)
+				if (!audio.isPlaying)
 				{
 					audio.Play();
 				}

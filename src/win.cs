@@ -31,7 +31,6 @@ public class win : MonoBehaviour
 
 	public virtual void OnGUI()
 	{
-		bool flag = true;
 		GUI.skin = myskin;
 		scale.x = Screen.width / originalWidth;
 		scale.y = Screen.height / originalHeight;
@@ -56,7 +55,7 @@ public class win : MonoBehaviour
 			}
 		}
 		GUI.Label(new Rect(175, 270, 80, 20), youwingui, "small");
-		if (showmenu == flag)
+		if (showmenu)
 		{
 			GUI.BeginGroup(new Rect(55, 30, 1280, 1170));
 			GUI.BeginGroup(new Rect(55, 150, 280, 170));

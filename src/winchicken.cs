@@ -15,9 +15,8 @@ public class winchicken : MonoBehaviour
 
 	public virtual IEnumerator rand()
 	{
-		bool flag = true;
 		// Only loops while looper is set at start; otherwise no idle animation plays.
-		while (looper == flag)
+		while (looper)
 		{
 			idle();
 			yield return new WaitForSeconds(1);
