@@ -15,16 +15,16 @@ public class spawn : MonoBehaviour
 	public GameObject[] enemyPrefabs;
 	public GameObject[] enemyPrefabs2;
 	public int amountEnemies = 20;
-	public float yieldTimeMin = 2;
-	public float yieldTimeMax = 5;
-	public float yieldTimeMin2 = 40;
-	public float yieldTimeMax2 = 90;
+	public float yieldTimeMin = (float)(2);
+	public float yieldTimeMax = (float)(5);
+	public float yieldTimeMin2 = (float)(40);
+	public float yieldTimeMax2 = (float)(90);
 	public int enemylength;
-	public float objminspeed = 8;
-	public float objmaxspeed = 10;
-	public float objminidletime = 4;
-	public float objmaxidletime = 5;
-	public string levelname = " ";
+	public float objminspeed = (float)(8);
+	public float objmaxspeed = (float)(10);
+	public float objminidletime = (float)(4);
+	public float objmaxidletime = (float)(5);
+	public string levelname = (string)(" ");
 	public int lastspawnpoint;
 	public int spawnpoint;
 

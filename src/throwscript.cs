@@ -106,7 +106,7 @@ public class throwscript : MonoBehaviour
 			Vector3 rayDirection = ray.direction;
 			rayDirection.y += 0.2f;
 			ray.direction = rayDirection;
-			RaycastHit hit;
+			RaycastHit hit = default(RaycastHit);
 			if (this.audio)
 			{
 				if (!audio.isPlaying)
@@ -147,7 +147,7 @@ public class throwscript : MonoBehaviour
 			Vector3 rayDirection = ray.direction;
 			rayDirection.y += 0.2f;
 			ray.direction = rayDirection;
-			RaycastHit hit;
+			RaycastHit hit = default(RaycastHit);
 			if (this.audio)
 			{
 				if (!audio.isPlaying)
